@@ -8,7 +8,7 @@ namespace VegasUtilities
 		public GetOnlineHelpUrlCmd()
 		{
 			// Result is discarded; constructing this command only triggers the lookup.
-			HubUtilities.GetOnlineHelpURL();
+			HubUtilities.GetOnlineHelpUrlFromUrlProvider();
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using CalsaVel.MediaSoftware.Skins;
 using CalsaVel.Vegas;
+using CalsaVel.Vegas.VegasUtilities;
 using System;
 using System.Globalization;
 using System.IO;
@@ -265,12 +266,12 @@ namespace VegasUtilities
         /// Reads the stored preferences, not the dialog's controls, so unsaved edits here don't
         /// change which folder is searched. The temp-folder flag overrides the custom path.
         /// </summary>
-        string GetAutoSaveDirectory()
+        internal static string GetAutoSaveDirectory(Vegas vegas)
         {
-            string backupDir = m_Vegas.GetPreferenceString(PreferenceString.CustomBackupPath);
-            if (m_Vegas.GetPreferenceFlag(PreferenceFlag.OptionUseVegasTempFolderForBackup))
+            string backupDir = vegas.GetPreferenceString(PreferenceString.CustomBackupPath);
+            if (vegas.GetPreferenceFlag(PreferenceFlag.OptionUseVegasTempFolderForBackup))
             {
-                backupDir = m_Vegas.GetPreferenceString(PreferenceString.TempPath);
+                backupDir = vegas.GetPreferenceString(PreferenceString.TempPath);
             }
             return backupDir;
         }
@@ -279,7 +280,7 @@ namespace VegasUtilities
         {
             string timeString = LRZ("AutoSave.None");
             DateTime creation = new DateTime(0);
-            string autoSaveDir = GetAutoSaveDirectory();
+            string autoSaveDir = GetAutoSaveDirectory(m_Vegas);
             string[] backupStrings = { "MinorBackups", "MajorBackups", "CriticalBackups", "RealTimeBackups" };
             string minor = LRZ("AutoSave.MinorBackup");
             string major = LRZ("AutoSave.MajorBackup");
