@@ -197,9 +197,9 @@ namespace VegasUtilities
 				foreach (string queryElement in queryElements)
 				{
 					// Each element must contain '=': one without it throws
-					// IndexOutOfRangeException, text after a second '=' is dropped, and a repeated
-					// key makes Add throw ArgumentException.
-					string[] queryElementElements = queryElement.Split('=');
+					// IndexOutOfRangeException. It is split at the first '=' only, so a value that
+					// holds '=' is kept whole, and a repeated key makes Add throw ArgumentException.
+					string[] queryElementElements = queryElement.Split(new[] { '=' }, 2);
 					parameters.Add(queryElementElements[0], queryElementElements[1]);
 				}
 			}

@@ -330,6 +330,7 @@ namespace CalsaVel.Vegas.Browser
 
 		private static void LogErrorEvent(string msg)
 		{
+			HubLoginState.Instance.LogMessage(msg);
 		}
 
 		/// <summary>

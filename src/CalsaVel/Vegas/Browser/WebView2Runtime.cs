@@ -57,9 +57,9 @@ public class WebView2Runtime
             int major = int.Parse(versionInfo[0]);
             int build = int.Parse(versionInfo[2]);
             bool isBeta = currentVersion.Contains("beta");
-            // Checks major and build separately, so 93.0.100 fails because its build is below 902
-            // even though it is newer than 92.0.902.
-            bool isVersionOK = major >= 92 && build >= 902 && !isBeta; // Version 92.0.902+ is required for Vegas Pro
+            // Compares the version as a whole: any major above 92 passes, and major 92 needs build
+            // 902 or more, so 93.0.100 passes and 92.0.901 fails.
+            bool isVersionOK = (major > 92 || (major == 92 && build >= 902)) && !isBeta; // Version 92.0.902+ is required for Vegas Pro
             if (!isVersionOK)
             {
                 return false;
@@ -102,7 +102,7 @@ public class WebView2Runtime
             int major = int.Parse(versionInfo[0]);
             int build = int.Parse(versionInfo[2]);
             bool isBeta = currentVersion.Contains("beta");
-            bool isVersionOK = major >= 92 && build >= 902 && !isBeta; // Version 92.0.902+ is required for Vegas Pro
+            bool isVersionOK = (major > 92 || (major == 92 && build >= 902)) && !isBeta; // Version 92.0.902+ is required for Vegas Pro
             if (!isVersionOK)
             {
                 // The runtime is present but does not pass the check, so setup runs as an upgrade.
