@@ -11,9 +11,11 @@ if [ ! -f localhost.pfx ]; then
     openssl pkcs12 -export -in localhost.pem -inkey localhost.key -out localhost.pfx -passout pass: \
         -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1
 fi
-for cer in "$HOME"/.config/.mono/certs/Trust/*.cer; do
+for cer in "$HOME"/.config/.mono/certs/Trust/*.cer "$HOME"/.config/.mono/new-certs/Trust/*.0; do
     [ -f "$cer" ] || continue
-    if openssl x509 -inform der -in "$cer" -noout -subject -nameopt compat | grep -q "O=VegasUtilities URL provider stand-in"; then
+    form=pem
+    case "$cer" in *.cer) form=der ;; esac
+    if openssl x509 -inform $form -in "$cer" -noout -subject 2>/dev/null | grep -q "VegasUtilities URL provider stand-in"; then
         rm -f "$cer"
     fi
 done
