@@ -28,7 +28,6 @@ namespace UrlProvider
                 .ToDictionary(parts => parts[0], parts => parts[1].Trim());
 
             var listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
-            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             Console.WriteLine("URL provider listening on https://localhost:{0}/", args[0]);
             while (true)
@@ -80,6 +79,11 @@ namespace UrlProvider
                 ssl.Write(head, 0, head.Length);
                 ssl.Write(body, 0, body.Length);
                 ssl.Flush();
+                // The client closes first, so the port is left free for a next server at once.
+                ssl.ReadTimeout = 5000;
+                while (ssl.Read(head, 0, head.Length) > 0)
+                {
+                }
             }
         }
     }
