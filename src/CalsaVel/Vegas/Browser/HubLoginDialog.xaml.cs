@@ -255,12 +255,13 @@ namespace CalsaVel.Vegas.Browser
 		 */
 		public async void DoAutoLoginWork()
 		{
-			// Throws before any await, so an empty product key surfaces at the call site; the
-			// caller does not await this method.
+			// An exception from this async void method would reach no caller's catch, so an empty
+			// product key is logged like the other failures here and ends the work.
 			DateTime start = DateTime.Now;
 			if (string.IsNullOrEmpty(HubLoginState.Instance.ProductKey))
 			{
-				throw new Exception("Product Key is empty.");
+				LogErrorEvent("HubLoginDialog: Product Key is empty.");
+				return;
 			}
 
 			// Query the autologinurl
