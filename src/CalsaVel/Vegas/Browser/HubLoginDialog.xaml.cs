@@ -231,6 +231,11 @@ namespace CalsaVel.Vegas.Browser
 					m_dlgArgs.WasCancelled = true;      // Set incorrctly to Cancelled, due to exception
 				}
 			}
+			else
+			{
+				// No browser runtime, and none could be installed: no sign-in took place.
+				m_dlgArgs.WasCancelled = true;
+			}
 
 			// Everything is already good and handled, close this dialog
 			Close();
