@@ -576,8 +576,8 @@ namespace CalsaVel.Vegas.VegasUtilities
         }
 
         /// <summary>
-        /// Signs in without the change notification; returns true for success and also when the
-        /// dialog throws.
+        /// Signs in without the change notification; returns true for success, false for a cancel
+        /// and when the dialog throws.
         /// </summary>
         public bool ShowLoginDialog()
         {
@@ -597,8 +597,8 @@ namespace CalsaVel.Vegas.VegasUtilities
             }
             catch (Exception)
             {
-                // An exception while showing the dialog is reported as success, not as a cancel.
-                return true;
+                // An exception while showing the dialog is reported as a cancel, not as success.
+                return false;
             }
         }
 
@@ -622,7 +622,7 @@ namespace CalsaVel.Vegas.VegasUtilities
             }
             catch (Exception)
             {
-                return true;
+                return false;
             }
         }
 
