@@ -496,13 +496,13 @@ namespace CalsaVel.Vegas.VegasUtilities
                     }
                 }
 
-                // Skipped on exception: "ERROR" reaches hubToken but the stored product token
-                // keeps its earlier value.
                 vegasProductInformation.UserHubtoken = hubToken;
             }
             catch (Exception E)
             {
+                // Stored as well, so HubUseToken hands out no earlier token after a failure.
                 hubToken = "ERROR";
+                vegasProductInformation.UserHubtoken = hubToken;
                 _vegas.LogEvent("Hub token query failed: " + E.ToString());
             }
             finally
