@@ -78,6 +78,10 @@ namespace VegasUtilities
         /// </summary>
         void FilterPrefs(string strToFilterOn)
         {
+            // Without a dialog config there is no list to filter.
+            if (m_data == null)
+                return;
+
             var strCaps = strToFilterOn.ToUpper();
 
             foreach (var entry in m_data)
