@@ -224,8 +224,9 @@ namespace CalsaVel.Vegas.VegasUtilities
         /// <param name="args">The <see cref="NotifyCollectionChangedEventArgs"/> instance containing the event data.</param>
         private void OnCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs args)
         {
-            // removed tab page?
-            var itemRemoved = args.OldItems?.Contains(SelectedTab) ?? false;
+            // removed tab page? A reset (Clear) names no old items, so the page is looked for in
+            // what is left.
+            var itemRemoved = args.OldItems?.Contains(SelectedTab) ?? !Tabs.Contains(SelectedTab);
             // Selection falls back to the first page when nothing is selected or the selected page
             // was removed. It becomes null once the collection is empty.
             var selectedTabCheck = SelectedTab != null;
