@@ -170,7 +170,7 @@ namespace VegasUtilities
 		/// <param name="urlType">The type of URL to build.</param>
 		/// <returns>The built URL.</returns>
 		/// <exception cref="System.InvalidOperationException">Thrown when any of the required properties are not set.</exception>
-		/// <exception cref="System.ArgumentException">Thrown when the base URL is not a valid https URL.</exception>
+		/// <exception cref="System.ArgumentException">Thrown when the base URL is not a valid https URL, or its query holds an element without '='.</exception>
 		public string Build(eUrlType urlType)
 		{
 			if (string.IsNullOrEmpty(productKey) || string.IsNullOrEmpty(baseUrl) || string.IsNullOrEmpty(major) || string.IsNullOrEmpty(minor) || string.IsNullOrEmpty(patch) || string.IsNullOrEmpty(culture))
@@ -196,10 +196,14 @@ namespace VegasUtilities
 				string[] queryElements = queryAdd.Split('&');
 				foreach (string queryElement in queryElements)
 				{
-					// Each element must contain '=': one without it throws
-					// IndexOutOfRangeException. It is split at the first '=' only, so a value that
-					// holds '=' is kept whole, and a repeated key makes Add throw ArgumentException.
+					// An empty element, as after a trailing '#', is skipped; any other must contain
+					// '=', or the base url is refused. It is split at the first '=' only, so a value
+					// that holds '=' is kept whole, and a repeated key makes Add throw ArgumentException.
+					if (queryElement.Length == 0)
+						continue;
 					string[] queryElementElements = queryElement.Split(new[] { '=' }, 2);
+					if (queryElementElements.Length < 2)
+						throw new ArgumentException("Base url query elements must be key=value pairs");
 					parameters.Add(queryElementElements[0], queryElementElements[1]);
 				}
 			}
