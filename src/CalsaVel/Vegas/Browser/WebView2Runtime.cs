@@ -167,11 +167,13 @@ public class WebView2Runtime
         }
         try
         {
-            var process = Process.Start(processInfo);
-            // Returns true once setup exits, whatever its exit code, and does not check the
-            // version again.
-            process.WaitForExit();
-            return true;
+            using (var process = Process.Start(processInfo))
+            {
+                // Returns true once setup exits, whatever its exit code, and does not check the
+                // version again.
+                process.WaitForExit();
+                return true;
+            }
         }
         catch (Exception ex)
         {
