@@ -193,14 +193,13 @@ namespace VegasUtilities
 				requestStart = baseUrl.Substring(0, indexOfQuery);
 				string queryAdd = baseUrl.Substring(indexOfQuery + 1);
 
-				string[] queryElements = queryAdd.Split('&');
+				// Empty elements, as after a trailing '#', are dropped by the split.
+				string[] queryElements = queryAdd.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
 				foreach (string queryElement in queryElements)
 				{
-					// An empty element, as after a trailing '#', is skipped; any other must contain
-					// '=', or the base url is refused. It is split at the first '=' only, so a value
-					// that holds '=' is kept whole, and a repeated key makes Add throw ArgumentException.
-					if (queryElement.Length == 0)
-						continue;
+					// Each element must contain '=', or the base url is refused. It is split at the
+					// first '=' only, so a value that holds '=' is kept whole, and a repeated key
+					// makes Add throw ArgumentException.
 					string[] queryElementElements = queryElement.Split(new[] { '=' }, 2);
 					if (queryElementElements.Length < 2)
 						throw new ArgumentException("Base url query elements must be key=value pairs");
